@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+
+namespace ObleRio.CedvelKombayn
+{
+    // ---------- Cədvəl modeli ----------
+    class Table
+    {
+        public string Name = "";
+        public List<string> Head = new List<string>();
+        public List<string[]> Rows = new List<string[]>();
+
+        public int Col(string name)
+        {
+            for (int i = 0; i < Head.Count; i++)
+                if (string.Equals(Head[i], name, StringComparison.OrdinalIgnoreCase)) return i;
+            return -1;
+        }
+
+        public static Table Parse(string text, string name, char sep)
+        {
+            var t = new Table { Name = name };
+            var lines = SplitRecords(text);
+            if (lines.Count == 0) return t;
+            t.Head = SplitLine(lines[0], sep);
+            for (int i = 1; i < lines.Count; i++)
+            {
+                if (lines[i].Length == 0) continue;
+                var f = SplitLine(lines[i], sep);
+                var row = new string[t.Head.Count];
+                for (int j = 0; j < row.Length; j++) row[j] = j < f.Count ? f[j] : "";
+                t.Rows.Add(row);
+            }
+            return t;
+        }
+
+        static List<string> SplitRecords(string text)
+        {
+            var res = new List<string>();
+            var cur = new StringBuilder();
+            bool q = false;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (c == '"') { q = !q; cur.Append(c); }
+                else if (c == '\n' && !q) { res.Add(cur.ToString().TrimEnd('\r')); cur.Clear(); }
+                else cur.Append(c);
+            }
+            if (cur.Length > 0) res.Add(cur.ToString().TrimEnd('\r'));
+            return res;
+        }
+
+        static List<string> SplitLine(string line, char sep)
+        {
+            var res = new List<string>();
+            var cur = new StringBuilder();
+            bool q = false;
+            for (int i = 0; i < line.Length; i++)
+            {
+                char c = line[i];
+                if (q)
+                {
+                    if (c == '"')
+                    {
+                        if (i + 1 < line.Length && line[i + 1] == '"') { cur.Append('"'); i++; }
+                        else q = false;
+                    }
+                    else cur.Append(c);
+                }
+                else if (c == '"') q = true;
+                else if (c == sep) { res.Add(cur.ToString()); cur.Clear(); }
+                else cur.Append(c);
+            }
+            res.Add(cur.ToString());
+            return res;
+        }
+
+        public string ToCsv(char sep)
+        {
+            string E(string s)
+            {
+                s = s ?? "";
+                if (s.IndexOf(sep) < 0 && s.IndexOf('"') < 0 && s.IndexOf('\n') < 0) return s;
+                return "\"" + s.Replace("\"", "\"\"") + "\"";
+            }
+            var sb = new StringBuilder(string.Join(sep.ToString(), Head.Select(E))).Append("\r\n");
+            foreach (var r in Rows) sb.Append(string.Join(sep.ToString(), r.Select(E))).Append("\r\n");
+            return sb.ToString();
+        }
+    }
+}
