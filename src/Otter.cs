@@ -92,4 +92,23 @@ namespace ObleRio.CedvelKombayn
             return sb.ToString();
         }
     }
+
+    // ---------- Əsas pəncərə ----------
+    class MainForm : KyForm
+    {
+        public MainForm() : base("Cədvəl Kombayn", "CSV cədvəllərini sütun adlarına görə birləşdirir",
+            "Cədvəl Kombayn bir neçə CSV faylını açır, sütunları adlarına görə (böyük-kiçik hərfə baxmadan) uyğunlaşdırır, hamısını bir cədvəldə göstərir və nəticəni CSV kimi saxlayır.")
+        {
+        }
+    }
+
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.Run(new MainForm());
+        }
+    }
 }
