@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -99,6 +101,56 @@ namespace ObleRio.CedvelKombayn
         public MainForm() : base("Cədvəl Kombayn", "CSV cədvəllərini sütun adlarına görə birləşdirir",
             "Cədvəl Kombayn bir neçə CSV faylını açır, sütunları adlarına görə (böyük-kiçik hərfə baxmadan) uyğunlaşdırır, hamısını bir cədvəldə göstərir və nəticəni CSV kimi saxlayır.")
         {
+            Sep.Items.AddRange(new object[] { "; nöqtəli vergül", ", vergül", "Tab" }); Sep.SelectedIndex = 0;
+            HeaderButtons.Controls.Add(new Label { Text = "Ayırıcı:", AutoSize = true, Margin = new Padding(12, 4, 0, 0) });
+            HeaderButtons.Controls.Add(Sep);
+            HeaderButtons.Controls.Add(Ky.Btn("Cədvəl aç", true, (s, e) =>
+            {
+                using (var d = new OpenFileDialog { Multiselect = true, Filter = "CSV və mətn faylları|*.csv;*.txt|Bütün fayllar|*.*" })
+                    if (d.ShowDialog(this) == DialogResult.OK) Open(d.FileNames);
+            }));
+            HeaderButtons.Controls.Add(Ky.Btn("Saxla", false, (s, e) =>
+            {
+                using (var d = new SaveFileDialog { Filter = "CSV faylı|*.csv", DefaultExt = "csv" })
+                    if (d.ShowDialog(this) == DialogResult.OK) Save(d.FileName);
+            }));
+            Body.Controls.Add(Grid);
+        }
+
+        readonly List<Table> Tables = new List<Table>();
+        Table All = new Table();
+        readonly ComboBox Sep = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 130, Margin = new Padding(6, 1, 0, 0) };
+        readonly DataGridView Grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, BackgroundColor = Color.White };
+
+        char S => new[] { ';', ',', '\t' }[Sep.SelectedIndex];
+
+        public void Open(IEnumerable<string> files)
+        {
+            foreach (var f in files) Tables.Add(Table.Parse(File.ReadAllText(f), Path.GetFileName(f), S));
+            Combine();
+        }
+
+        public void Save(string file)
+        {
+            File.WriteAllText(file, All.ToCsv(S), Encoding.UTF8);
+            Status = "Saxlanıldı: " + file;
+        }
+
+        // sütunlar adlarına görə: birincinin sütunları, sonra yeniləri; çatışmayan xana boş qalır
+        void Combine()
+        {
+            All = new Table();
+            foreach (var t in Tables)
+                foreach (var h in t.Head) if (All.Col(h) < 0) All.Head.Add(h);
+            foreach (var t in Tables)
+            {
+                var map = All.Head.Select(t.Col).ToArray();
+                foreach (var r in t.Rows) All.Rows.Add(map.Select(i => i < 0 ? "" : r[i]).ToArray());
+            }
+            Grid.Rows.Clear(); Grid.ColumnCount = All.Head.Count;
+            for (int i = 0; i < All.Head.Count; i++) Grid.Columns[i].HeaderText = All.Head[i];
+            foreach (var r in All.Rows) Grid.Rows.Add(r);
+            Status = string.Join(", ", Tables.Select(t => t.Name)) + " · " + All.Rows.Count + " sətir, " + All.Head.Count + " sütun";
         }
     }
 

@@ -31,6 +31,28 @@ public class TableTests
     }
 }
 
+public class WindowTests
+{
+    [Fact]
+    public void OpensTablesCombinesByColumnNameAndSaves()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        string a = Path.Combine(dir, "a.csv"), b = Path.Combine(dir, "b.csv"), o = Path.Combine(dir, "o.csv");
+        File.WriteAllText(a, "Ad;Soyad;Yaş\r\nƏli;Həsənov;30\r\n");
+        File.WriteAllText(b, "YAŞ;ad;Şəhər\n25;Leyla;Bakı\n\n41;Nigar\n");
+        using (var f = new MainForm())
+        {
+            f.Open(new[] { a });
+            f.Open(new[] { b });
+            Assert.Contains("a.csv, b.csv", f.Status);
+            f.Save(o);
+            Assert.Equal("Ad;Soyad;Yaş;Şəhər\r\nƏli;Həsənov;30;\r\nLeyla;;25;Bakı\r\nNigar;;41;\r\n", File.ReadAllText(o));
+        }
+        Directory.Delete(dir, true);
+    }
+}
+
 public class ProgramTests
 {
     // proqram istifadəçinin başlatdığı kimi: mono ilə, --kyshot rejimində
