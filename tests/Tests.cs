@@ -53,6 +53,22 @@ public class WindowTests
     }
 }
 
+public class KitTests
+{
+    // Linux-da xdg-open ünvanı $BROWSER-ə verir: burada o, ünvanı fayla yazan skriptdir
+    [Fact]
+    public void OpenUrlHandsAddressToBrowser()
+    {
+        var got = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        File.WriteAllText(got + ".sh", "echo \"$1\" > " + got + ".t && mv " + got + ".t " + got + "\n");
+        Environment.SetEnvironmentVariable("BROWSER", "sh " + got + ".sh");
+        ObleRio.Ky.OpenUrl("https://oblerio.example");
+        for (int i = 0; i < 100 && !File.Exists(got); i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal("https://oblerio.example", File.ReadAllText(got).Trim());
+        File.Delete(got); File.Delete(got + ".sh");
+    }
+}
+
 public class ProgramTests
 {
     // proqram istifadəçinin başlatdığı kimi: mono ilə, --kyshot rejimində
