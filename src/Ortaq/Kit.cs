@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -61,24 +62,24 @@ namespace ObleRio
             KeyDown += (s, e) => { if (e.KeyCode == Keys.F1) { ShowAbout(); e.Handled = true; } };
 
             // avtomat çəkmə (yoxlama üçün)
-            string shot = System.Linq.Enumerable.FirstOrDefault(Environment.GetCommandLineArgs(), a => a.StartsWith("--kyshot="));
+            string shot = Environment.GetCommandLineArgs().FirstOrDefault(a => a.StartsWith("--kyshot="));
             if (shot != null)
             {
-                bool about = System.Linq.Enumerable.Contains(Environment.GetCommandLineArgs(), "--kyabout");
+                bool about = Environment.GetCommandLineArgs().Contains("--kyabout");
                 Shown += async (s, e) =>
                 {
-                    await System.Threading.Tasks.Task.Delay(1500);
+                    await Task.Delay(1500);
                     try { await PrepareShotAsync(); } catch { }
-                    await System.Threading.Tasks.Task.Delay(1500);
+                    await Task.Delay(1500);
                     Form target = ShotTarget ?? this;
                     if (about)
                     {
                         var ab = new KyAbout(_title, _subtitle, _aboutText) { StartPosition = FormStartPosition.CenterParent };
                         ab.Show(this); target = ab;
-                        await System.Threading.Tasks.Task.Delay(800);
+                        await Task.Delay(800);
                     }
                     target.TopMost = true; target.Activate(); target.Refresh();
-                    await System.Threading.Tasks.Task.Delay(600);
+                    await Task.Delay(600);
                     var rect = target.Bounds;
                     RECT wr;
                     if (DwmGetWindowAttribute(target.Handle, 9, out wr, System.Runtime.InteropServices.Marshal.SizeOf(typeof(RECT))) == 0)
@@ -88,7 +89,7 @@ namespace ObleRio
                         using (var g = Graphics.FromImage(b)) g.CopyFromScreen(rect.Location, Point.Empty, rect.Size);
                         b.Save(shot.Substring(9), System.Drawing.Imaging.ImageFormat.Png);
                     }
-                    System.Windows.Forms.Application.Exit();
+                    Application.Exit();
                 };
             }
         }
